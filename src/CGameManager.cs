@@ -242,6 +242,14 @@ public class CGameManager : MonoBehaviour {
 		}
 	}
 
+	void OnGUI() {
+		if (show) {
+			GUI.color = new Color(1, 1, 1, GUIAlpha);
+			GUI.Label(new Rect(10, 10, 200, 20), "Score: " + visibleScore);
+			GUI.Label(new Rect(10, 30, 200, 20), "Highscore: " + visibleHighscore);
+		}
+	}
+
 	void OnLevelWasLoaded() {
 		// Each loaded scene fades in from black; the GUI follows after 0.25 s.
 		iTween.CameraFadeAdd();

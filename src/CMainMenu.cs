@@ -152,10 +152,10 @@ public class CMainMenu : MonoBehaviour {
 		// currentLevelTexture y currentLevelBlockedTexture en principio tienen el mismo tamanno
 		Vector3 localScale = currentLevelTexture.transform.localScale;
 		// Scale grows from 6 x 4.5 to 8 x 6; the old picture shrinks the other way a few lines
-		// below, which replaces this value.
+		// below.
 		localScale.x = 8 - 2 * (1 - alpha);
 		localScale.y = 6 - 1.5f * (1 - alpha);
-		oldLevelTexture.transform.localScale = localScale;
+		currentLevelTexture.transform.localScale = localScale;
 
 		color = oldLevelTexture.renderer.material.color;
 		color.a = 1 - alpha;
