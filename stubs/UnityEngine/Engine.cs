@@ -136,7 +136,21 @@ namespace UnityEngine
 		static void LogException(Exception e)
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-			Log(e.GetType().Name + ": " + e.Message, e.StackTrace, LogType.Exception);
+			Log(e.GetType().Name + ": " + e.Message, StackText(new System.Diagnostics.StackTrace(e)), LogType.Exception);
+		}
+
+		/// <summary>The game's frames of a stack trace, up to where the engine called in.</summary>
+		internal static string StackText(System.Diagnostics.StackTrace trace)
+		{
+			List<string> frames = new List<string>();
+			foreach (System.Diagnostics.StackFrame frame in trace.GetFrames())
+			{
+				MethodBase m = frame.GetMethod();
+				if (m == null || m.DeclaringType == null) continue;
+				if ((m.DeclaringType.Namespace ?? "").StartsWith("System")) break;
+				frames.Add(m.DeclaringType.Name + ":" + m.Name + "()");
+			}
+			return string.Join("\n", frames);
 		}
 
 		static List<MonoBehaviour> Behaviours()

@@ -76,7 +76,7 @@ namespace UnityEngine
 	{
 		public static void Log(object message)
 		{
-			Engine.Log(message == null ? "Null" : message.ToString(), new System.Diagnostics.StackTrace(1).ToString(), LogType.Log);
+			Engine.Log(message == null ? "Null" : message.ToString(), Engine.StackText(new System.Diagnostics.StackTrace(1)), LogType.Log);
 		}
 	}
 
