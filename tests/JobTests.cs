@@ -243,6 +243,18 @@ public class JobTests
 		Assert.Contains(Engine.guiLines, l => l == "[x] Show History (messages : 1)");
 		Play.Run("click Close");
 		Assert.Empty(Engine.guiLines);
+
+		new GameObject("Thrower").AddComponent<Thrower>();
+		Play.Run("wait 0.1");
+		Obvobex.Message thrown = Obvobex.Console.entries["UNITY DEBUG"].GetMessageHolder()["Exception : InvalidOperationException: boom"];
+		Assert.Equal(Color.red, thrown.color);
+		Play.Find<ObvobexConsoleRuntime>().enabled = false;
+		Assert.Empty(Obvobex.Console.entries);
+	}
+
+	class Thrower : MonoBehaviour
+	{
+		void Update() { throw new System.InvalidOperationException("boom"); }
 	}
 
 	[Fact]

@@ -26,6 +26,14 @@ static class Play
 		return output.ToString().Substring(from);
 	}
 
+	/// <summary>Returns what was printed while the action ran.</summary>
+	public static string During(System.Action action)
+	{
+		int from = output.GetStringBuilder().Length;
+		action();
+		return output.ToString().Substring(from);
+	}
+
 	public static string Scene { get { return Engine.scene; } }
 
 	public static T Find<T>() where T : Object { return (T) Object.FindObjectOfType(typeof(T)); }
