@@ -339,7 +339,7 @@ public static class Game
 				Wave(Path("Path1", 10), 0, Group(jumpingUFO, EColor.Green, 2)),
 				Wave(Path("Path2", -5), 2, Group(wavingUFO, EColor.Yellow, 2))
 			};
-			GameObject obstacle = Make("Obstacle", null, -10, -5, 20);
+			GameObject obstacle = Make("Obstacle", null, 0, -14, 40);
 			obstacle.tag = "Obstacle";
 			obstacle.AddComponent<SphereCollider>().radius = 2;
 		}

@@ -47,8 +47,14 @@ static class Play
 	public static string Shoot(CEnemy saucer, string color = null)
 	{
 		string picked = color == null ? "" : Run("tap " + color + "_Bullet");
-		Vector3 p = Camera.main.WorldToScreenPoint(saucer.transform.position);
-		return picked + Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0:0} {1:0}", p.x, p.y), "wait 1");
+		return picked + TapAt(saucer.transform.position) + Run("wait 1");
+	}
+
+	/// <summary>Taps the screen pixel where the world point is seen.</summary>
+	public static string TapAt(Vector3 point)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(point);
+		return Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0:0} {1:0}", p.x, p.y));
 	}
 
 	public static string StartLevel(int level)

@@ -74,6 +74,17 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ABulletStopsAtAnObstacle()
+	{
+		Play.Start();
+		Play.StartLevel(2);
+		Play.TapAt(GameObject.Find("Obstacle").transform.position);
+		Assert.NotNull(Play.Find<CBullet>());
+		Play.Run("wait 0.6");
+		Assert.Null(Play.Find<CBullet>());
+	}
+
+	[Fact]
 	public void WavesSpawnAtTheirTimesWithAKillRadiusFromTheirSpeed()
 	{
 		Play.Start();

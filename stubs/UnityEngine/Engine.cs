@@ -45,6 +45,7 @@ namespace UnityEngine
 			destroys.Clear();
 			coroutines.Clear();
 			touching.Clear();
+			awaiting.Clear();
 			logCallback = null;
 			requestedScene = null;
 			Time.timeScale = 1;
@@ -93,7 +94,7 @@ namespace UnityEngine
 			unscaledTime += 1f / FrameRate;
 
 			foreach (MonoBehaviour b in Behaviours())
-				if (!b.started && !b.destroyed) { b.started = true; Call(b, "Start", null); }
+				if (!b.started && b.enabled && !b.destroyed) { b.started = true; Call(b, "Start", null); }
 			foreach (MonoBehaviour b in Behaviours())
 				if (b.started && b.enabled && !b.destroyed) Call(b, "Update", null);
 			foreach (Coroutine c in coroutines.ToArray()) Resume(c);
@@ -322,7 +323,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Behaviours())
 			{
 				GUI.color = Color.white;
-				Call(b, "OnGUI", null);
+				if (b.enabled) Call(b, "OnGUI", null);
 			}
 		}
 
