@@ -101,6 +101,21 @@ public class RuleTests
 		Assert.All(Play.Saucers(), s => Assert.Equal(7, s.GetRadiusOfDead(), 3));
 	}
 
+	[Fact]
+	public void SpeedRisesWithTheScoreForLivingSaucersToo()
+	{
+		Play.Start();
+		Play.Run("wait 1", "tap Puzzle_Button");
+		Play.WaitFor("PuzzleMode", 1);
+		Play.Run("wait 2.5");
+		CEnemy lead = Play.Saucers().Last();
+		Play.Find<CGameManager>().SetScore(2000);
+		Play.Run("wait 1.3");
+		Vector3 before = lead.transform.position;
+		Play.Run("wait 0.5");
+		Assert.InRange(Vector3.Distance(before, lead.transform.position), 3.5f, 4.5f);
+	}
+
 	class JumpProbe : CEnemyJumpingUFO
 	{
 		public float At(float distance) { totalDistance = distance; return CalculateHeight(); }
