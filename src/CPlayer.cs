@@ -29,7 +29,7 @@ public class CPlayer : MonoBehaviour {
 		this.processInput = processInput;
 	}
 
-	public virtual void Shoot() {
+	protected virtual void Shoot() {
 		transform.rotation = Quaternion.LookRotation(playerInput.GetTargetPosition() - transform.position);
 		CBullet newBullet = (CBullet) Instantiate(bullet, transform.position, transform.rotation);
 		newBullet.SetColor(color);

@@ -11,7 +11,7 @@ public class CPlayerPuzzleMode : CPlayer {
 	protected EColor[] bulletQueue;
 	protected CHUDPuzzleMode hud;
 
-	public override void Shoot() {
+	protected override void Shoot() {
 		base.Shoot();
 
 		// The queue shifts one place and a new random colour joins at the end.

@@ -7,9 +7,9 @@ using System.Collections.Generic;
 /// </summary>
 public class Curve
 {
-	public static int pointsPerSpan = 10;
+	protected const int PointsPerSpan = 10;
 
-	public Vector3[] controlPoints;
+	protected Vector3[] controlPoints;
 	public Vector3[] curvePoints;
 
 	public Curve(GameObject path)
@@ -28,16 +28,16 @@ public class Curve
 			// The end points are repeated as their own outer neighbours.
 			Vector3 p0 = this.controlPoints[i > 0 ? i - 1 : 0];
 			Vector3 p3 = this.controlPoints[i + 2 < last ? i + 2 : last];
-			for(int j = 0; j < pointsPerSpan; j++)
+			for(int j = 0; j < PointsPerSpan; j++)
 			{
-				smooth.Add(CatmullRom(p0, this.controlPoints[i], this.controlPoints[i + 1], p3, (float) j / pointsPerSpan));
+				smooth.Add(CatmullRom(p0, this.controlPoints[i], this.controlPoints[i + 1], p3, (float) j / PointsPerSpan));
 			}
 		}
 		smooth.Add(this.controlPoints[last]);
 		this.curvePoints = smooth.ToArray();
 	}
 
-	public static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
+	protected static Vector3 CatmullRom(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
 	{
 		return 0.5f * (2 * p1 + (p2 - p0) * t + (2 * p0 - 5 * p1 + 4 * p2 - p3) * (t * t) + (3 * p1 - p0 - 3 * p2 + p3) * (t * t * t));
 	}

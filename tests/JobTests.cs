@@ -124,7 +124,7 @@ public class JobTests
 		Play.StartLevel(1);
 		string shown = Play.Run("wait 20");
 		Assert.Equal("GameOver", Play.Scene);
-		Assert.Single(shown.Split('\n').Where(l => l.Contains("[scene] GameOver")));
+		Assert.Single(shown.Split('\n'), l => l.Contains("[scene] GameOver"));
 	}
 
 	[Fact]

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		public static readonly List<string> guiLines = new List<string>();
-		public static readonly List<string> gizmoLines = new List<string>();
+		internal static readonly List<string> gizmoLines = new List<string>();
 
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static bool makingPrefab;
