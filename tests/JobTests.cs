@@ -197,23 +197,30 @@ public class JobTests
 		Play.Run("wait 6");
 		Play.Shoot(Play.Saucers()[4], "Red");
 		Assert.True(Play.WaitFor("GameOver", 15));
+		ShowsScoreAndLeavesOnAClickAfterThreeSeconds("HUDGameOver", 45);
+	}
+
+	/// <summary>The score after its label, the highscore saved and blinking, saucers passing, and a click after 3 s to the menu.</summary>
+	static void ShowsScoreAndLeavesOnAClickAfterThreeSeconds(string hud, int score)
+	{
+		string scene = Play.Scene;
 		Play.Run("wait 0.1");
-		Assert.Equal("Score: 45", GameObject.Find("HUDGameOver/Score_Text").GetComponent<SpriteText>().Text);
-		Assert.Equal(45, PlayerPrefs.GetInt(CGameManager.NORMAL_GAME));
-		MeshRenderer blink = GameObject.Find("HUDGameOver/New_Highscore_Text").GetComponent<MeshRenderer>();
+		Assert.Equal("Score: " + score, GameObject.Find(hud + "/Score_Text").GetComponent<SpriteText>().Text);
+		Assert.Equal(score, PlayerPrefs.GetInt(CGameManager.NORMAL_GAME));
+		MeshRenderer blink = GameObject.Find(hud + "/New_Highscore_Text").GetComponent<MeshRenderer>();
 		bool before = blink.enabled;
 		Play.Run("wait 0.5");
 		Assert.NotEqual(before, blink.enabled);
 		Play.Run("wait 1.5");
-		Assert.NotEmpty(Play.Saucers());
+		Assert.Equal(scene == "GameOver", Play.Saucers().Length > 0);
 		Play.Run("tap 500 400", "wait 1");
-		Assert.Equal("GameOver", Play.Scene);
+		Assert.Equal(scene, Play.Scene);
 		Play.Run("wait 1", "tap 500 400", "wait 1");
 		Assert.Equal("MainMenu", Play.Scene);
 	}
 
 	[Fact]
-	public void EndOfGameShowsScoreSavesHighscoreAndLeavesOnAClick()
+	public void EndOfGameShowsScoreSavesHighscoreAndLeavesOnAClickAfterThreeSeconds()
 	{
 		Play.Start();
 		Play.StartLevel(2);
@@ -221,13 +228,7 @@ public class JobTests
 		foreach (string color in new[] { "Green", "Yellow" })
 			Play.Shoot(Play.Saucers().First(s => s.GetColor().ToString() == color), color);
 		Assert.True(Play.WaitFor("EndOfGame", 3));
-		Play.Run("wait 0.1");
-		Assert.Equal("Score: 40", GameObject.Find("Score_Text").GetComponent<SpriteText>().Text);
-		Assert.Equal(40, PlayerPrefs.GetInt(CGameManager.NORMAL_GAME));
-		Play.Run("tap 500 400", "wait 1");
-		Assert.Equal("EndOfGame", Play.Scene);
-		Play.Run("wait 2", "tap 500 400", "wait 1");
-		Assert.Equal("MainMenu", Play.Scene);
+		ShowsScoreAndLeavesOnAClickAfterThreeSeconds("HUDEndOfGame/GUI_Panels/Background", 40);
 	}
 
 	[Fact]
