@@ -95,7 +95,7 @@ public static class Game
 				&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
 			Engine.mousePosition = new Vector3(x, y, 0);
 			Engine.mouseDown = true;
-			UIManager.TapOutsideControls(Engine.mousePosition);
+			UIManager.TapOutsideControls();
 			Engine.Frame();
 			Engine.mouseDown = false;
 			return;

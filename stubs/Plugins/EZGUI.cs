@@ -3,10 +3,7 @@ using UnityEngine;
 
 public interface IUIObject { }
 
-public struct POINTER_INFO
-{
-	public Vector3 devicePos;
-}
+public struct POINTER_INFO { }
 
 public delegate void EZValueChangedDelegate(IUIObject obj);
 
@@ -85,12 +82,9 @@ public class UIManager : MonoBehaviour
 	public void SetNonUIHitDelegate(NonUIHitDelegate del) { nonUIHit = del; }
 
 	/// <summary>Hands a tap that hit no control to the scene's delegate, if the scene has a UIManager.</summary>
-	public static void TapOutsideControls(Vector3 position)
+	public static void TapOutsideControls()
 	{
-		if (current == null || current.nonUIHit == null) return;
-		POINTER_INFO ptr = new POINTER_INFO();
-		ptr.devicePos = position;
-		current.nonUIHit(ptr);
+		if (current != null && current.nonUIHit != null) current.nonUIHit(new POINTER_INFO());
 	}
 }
 

@@ -13,8 +13,8 @@ namespace UnityEngine
 
 	public class GUIContent
 	{
-		public string text, tooltip;
-		public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
+		public string text;
+		public GUIContent(string text, string tooltip) { this.text = text; }
 	}
 
 	public class GUIStyle { }
