@@ -43,7 +43,9 @@ public abstract class AEnemyManager : MonoBehaviour {
         List<CEnemy> enemies = new List<CEnemy>();
         Object[] allEnemies = FindObjectsOfType(typeof(CEnemy));
         foreach (CEnemy enemy in allEnemies) {
-            enemies.Add(enemy);
+            if (!enemy.IsDying()) {
+                enemies.Add(enemy);
+            }
         }
         List<CEnemy> killedEnemiesInCurrentIteration = new List<CEnemy>();
         List<CEnemy> killedEnemies = new List<CEnemy>();

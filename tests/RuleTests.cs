@@ -74,6 +74,16 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ALevelIsWonWhenItsLastTwoChainsDieCloseTogether()
+	{
+		Play.Start();
+		Play.Run("wait 1", "tap Arcade_Button", "wait 8", "tap Blue_Bullet", "tap 594 501", "wait 0.6",
+			"tap Red_Bullet", "tap 474 575", "wait 1.5", "tap Blue_Bullet", "tap 690 486", "wait 0.1", "tap 505 555", "wait 1");
+		Assert.Equal(50, Play.Score);
+		Assert.True(Play.WaitFor("Level002", 5));
+	}
+
+	[Fact]
 	public void ABulletStopsAtAnObstacle()
 	{
 		Play.Start();
