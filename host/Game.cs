@@ -100,7 +100,8 @@ public static class Game
 			Engine.mouseDown = false;
 			return;
 		}
-		UIRadioBtn radio = GameObject.Find(rest) == null ? null : GameObject.Find(rest).GetComponent<UIRadioBtn>();
+		GameObject control = GameObject.Find(rest);
+		UIRadioBtn radio = control == null ? null : control.GetComponent<UIRadioBtn>();
 		if (radio != null) {
 			radio.Value = true;
 		} else {
