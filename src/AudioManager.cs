@@ -51,7 +51,7 @@ public class AudioManager : MonoBehaviour {
 		// A volume of zero removes the music source instead of playing it silently; raising the
 		// volume again starts the track from the beginning.
 		if (volume < float.Epsilon) {
-			Destroy(musicAudioSource);
+			Destroy(musicAudioSource.gameObject);
 			musicAudioSource = null;
 		} else if (musicAudioSource != null) {
 			musicAudioSource.volume = volume;
@@ -84,9 +84,7 @@ public class AudioManager : MonoBehaviour {
 
 	public AudioSource PlayMusic() {
 		if (musicAudioSource != null) {
-			// Only the AudioSource component is destroyed; the object that held it stays in the
-			// scene.
-			Destroy(musicAudioSource);
+			Destroy(musicAudioSource.gameObject);
 		}
 
 		return Play(music, transform.position, musicVolume, 1.0f, true);
@@ -94,7 +92,7 @@ public class AudioManager : MonoBehaviour {
 
 	public void StopMusic() {
 		if (musicAudioSource != null) {
-			Destroy(musicAudioSource);
+			Destroy(musicAudioSource.gameObject);
 			musicAudioSource = null;
 		}
 	}

@@ -42,7 +42,7 @@ public class CEnemyManager : AEnemyManager
 				}
 			}
 		}
-		yield return new WaitForSeconds(totalAttackTime);
+		yield return new WaitForSeconds(totalAttackTime + this.waitBeforeAttack);
 		this.attackFinished = true;
 		yield return new WaitForSeconds(2);
 		// A win is declared only if no saucer is left 2 s after the last spawn; otherwise the

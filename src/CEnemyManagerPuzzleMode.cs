@@ -44,10 +44,10 @@ public class CEnemyManagerPuzzleMode : AEnemyManager
 			CEnemy enemyType = this.enemyTypes[indexEnemyType];
 			// The extra value numColors repeats the previous colour rather than choosing a new
 			// one.
+			lastColor = enemyColor;
 			int randomNumber = UnityEngine.Random.Range(0, numColors + 1);
 			if(randomNumber < numColors)
 			{
-				lastColor = enemyColor;
 				enemyColor = (EColor) randomNumber;
 			}
 			else

@@ -46,10 +46,10 @@ public class CEnemyManagerSurvivalMode : AEnemyManager
 			// Checks lose on each spawn so a group stops as soon as the player loses.
 			for(int i=0; !this.lose && i<enemiesPerGroup; i++)
 			{
+				lastColor = enemyColor;
 				int randomNumber = UnityEngine.Random.Range(0, numColors + 1);
 				if(randomNumber < numColors)
 				{
-					lastColor = enemyColor;
 					enemyColor = (EColor) randomNumber;
 				}
 				else

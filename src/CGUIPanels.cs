@@ -65,10 +65,14 @@ public class CGUIPanels : MonoBehaviour {
     public void TogglePause()
     {
         this.PlaySoundMenuOK();
+        bool paused = this.gameManager.IsPaused();
         this.gameManager.TogglePause();
-        // Shows or hides the pause panel by flipping the sign of its z depth, which keeps it in
-        // step with the pause state.
-        this.pausePanel.localPosition = new Vector3(pausePanel.localPosition.x, pausePanel.localPosition.y, -pausePanel.localPosition.z);
+        // Shows or hides the pause panel by flipping the sign of its z depth, only when the pause
+        // state changed, which keeps it in step with the pause state.
+        if (this.gameManager.IsPaused() != paused)
+        {
+            this.pausePanel.localPosition = new Vector3(pausePanel.localPosition.x, pausePanel.localPosition.y, -pausePanel.localPosition.z);
+        }
     }
 
     public void MainMenu()

@@ -15,9 +15,13 @@ public class CGUIPanelsPuzzleMode : MonoBehaviour
 	public void TogglePause()
 	{
 		this.PlaySoundMenuOK();
+		bool paused = gameManager.IsPaused();
 		gameManager.TogglePause();
 		// Same z-flip trick as the main panels: the panel's depth sign shows or hides it.
-		this.pausePanel.localPosition = new Vector3(pausePanel.localPosition.x, pausePanel.localPosition.y, -pausePanel.localPosition.z);
+		if(gameManager.IsPaused() != paused)
+		{
+			this.pausePanel.localPosition = new Vector3(pausePanel.localPosition.x, pausePanel.localPosition.y, -pausePanel.localPosition.z);
+		}
 	}
 	
 	public void MainMenu()

@@ -73,15 +73,16 @@ public class CGameManager : MonoBehaviour {
 
 	public void SetScore(int newScore) {
 		Hashtable tweenArgs = new Hashtable();
-		tweenArgs["from"] = (float) score;
+		tweenArgs["from"] = (float) visibleScore;
 		tweenArgs["to"] = (float) newScore;
 		tweenArgs["time"] = 0.5f;
 		tweenArgs["onupdate"] = "OnChangeVisibleScore";
+		tweenArgs["name"] = "score";
 
 		score = newScore;
 
 		// Stops a running score count so the new one starts from the visible value.
-		iTween.Stop(this.gameObject);		// Si esta parao comenzara en 0, sino continuara
+		iTween.StopByName(this.gameObject, "score");		// Si esta parao comenzara en 0, sino continuara
 		iTween.ValueTo(this.gameObject, tweenArgs);
 	}
 

@@ -19,7 +19,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
     private bool _show;
     private bool _autoClear;
 
-    public void Start()
+    public void OnEnable()
     {
         Application.RegisterLogCallback(LogCallback);
     }
@@ -200,7 +200,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
             GUI.color = Color.white;
         }
 
-        if (Event.current.type == EventType.Layout && notMonobehuralKeys.Count > 0)
+        if (Event.current.type == EventType.Repaint && notMonobehuralKeys.Count > 0)
         {
             foreach (var key in notMonobehuralKeys)
             {
@@ -263,6 +263,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
+        Application.RegisterLogCallback(null);
         Obvobex.Console.ClearAll();
     }
 }

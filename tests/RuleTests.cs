@@ -74,6 +74,19 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void NoWinBeforeALateAttackHasSpawned()
+	{
+		Play.Start();
+		Play.Run("wait 1", "tap Arcade_Button");
+		Play.WaitFor("Level001", 1);
+		Play.Find<CEnemyManager>().waitBeforeAttack = 9;
+		Play.Run("wait 9.5");
+		Assert.Equal("Level001", Play.Scene);
+		Play.Run("wait 1");
+		Assert.Single(Play.Saucers());
+	}
+
+	[Fact]
 	public void ALevelIsWonWhenItsLastTwoChainsDieCloseTogether()
 	{
 		Play.Start();

@@ -71,6 +71,11 @@ public class iTween : MonoBehaviour
 		CameraFadeTo(args);
 	}
 
+	public static void StopByName(GameObject target, string name)
+	{
+		foreach (iTween tween in target.GetComponents<iTween>()) if (name.Equals(tween.args["name"])) DestroyImmediate(tween);
+	}
+
 	static iTween Launch(GameObject target, string kind, Hashtable args)
 	{
 		if (kind != "value")
