@@ -43,6 +43,7 @@ public abstract class AEnemyManager : MonoBehaviour {
         List<CEnemy> enemies = new List<CEnemy>();
         Object[] allEnemies = FindObjectsOfType(typeof(CEnemy));
         foreach (CEnemy enemy in allEnemies) {
+            // Enemies that are already dying are skipped.
             if (!enemy.IsDying()) {
                 enemies.Add(enemy);
             }
@@ -63,8 +64,7 @@ public abstract class AEnemyManager : MonoBehaviour {
             for (int i=enemies.Count-1; i>=0; i--) {
                 CEnemy enemy = enemies[i];
                 bool dead = false;
-                // Enemies that are already dying are skipped.
-                for (int j=0; !dead && !enemy.IsDying() && j<killedEnemies.Count; j++) {
+                for (int j=0; !dead && j<killedEnemies.Count; j++) {
                     CEnemy killedEnemy = killedEnemies[j];
                     float distance = Vector3.Distance(killedEnemy.transform.position, enemy.transform.position);
                     if (enemy.GetColor() == killedEnemy.GetColor() && distance <= (killedEnemy.GetRadiusOfDead())) {
