@@ -152,14 +152,14 @@ public class CGUIPanels : MonoBehaviour {
         
         UIManager.instance.SetNonUIHitDelegate(this.ProcessPlayerInput);
         
-        const float drariroMinAspect = 1.25f;
-        const float drariroMaxAspect = 16f/9f;  // Not 16/9 itself
+        const float minAspect = 1.25f;
+        const float maxAspect = 16f/9f;  // Not 16/9 itself
         float aspect = (float) Screen.width / (float) Screen.height;
         // 0 at 5:4 and 1 at 16:9; wider or narrower screens extrapolate beyond that range.
-        float aspectRatio = (aspect - drariroMinAspect) / (drariroMaxAspect - drariroMinAspect);
+        float aspectRatio = (aspect - minAspect) / (maxAspect - minAspect);
         Transform panel;
         
-        const float panelXMin = 19f, panelXMax = 20f + 10f - 1f;
+        const float panelXMin = 19f, panelXMax = 29f;
         // The bullet panel goes from x 19 to 29 across that range. The pause button mirrors it at
         // -2 - panelX.
         float panelX = panelXMin + (panelXMax - panelXMin) * aspectRatio;

@@ -96,12 +96,12 @@ public class CGUIPanelsPuzzleMode : MonoBehaviour
 		this.musicSlider.SetValueChangedDelegate(this.ChangeVolume);
 		
 		// Calculating the aspect ratio for adjusting in-game positions
-        const float drariroMinAspect = 1.25f;
-        const float drariroMaxAspect = 16f/9f;  // Not 16/9 itself
+        const float minAspect = 1.25f;
+        const float maxAspect = 16f/9f;  // Not 16/9 itself
         float aspect = (float) Screen.width / (float) Screen.height;
-        float aspectRatio = (aspect - drariroMinAspect) / (drariroMaxAspect - drariroMinAspect);
+        float aspectRatio = (aspect - minAspect) / (maxAspect - minAspect);
         
-        const float panelXMin = 19f, panelXMax = 20f + 10f - 1f;
+        const float panelXMin = 19f, panelXMax = 29f;
         // Same aspect-based placement as the main panels, from x 19 at 5:4 to x 29 at 16:9.
         float panelX = panelXMin + (panelXMax - panelXMin) * aspectRatio;
         this.bulletPanel = this.transform.Find("Bullet_Panel");
