@@ -14,7 +14,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
 
     private const float LifeTime = 10f;
     private const float HistorySteps = 128;
-    private int _dethTime = 180;
+    private int _autoClearAge = 180;
     private Vector2 _scroll;
     private bool _show;
     private bool _autoClear;
@@ -62,10 +62,9 @@ public class ObvobexConsoleRuntime : MonoBehaviour
 
     void ConsoleWindow(int windowID)
     {
-        const bool IS_MONOBEHURAL_OBJECT = true;
         // Keys are collected here and removed after the loop, because removing from a Dictionary
         // while a foreach walks it throws.
-        var notMonobehuralKeys = new List<object>();
+        var keysToRemove = new List<object>();
         if (Obvobex.Console.entries == null)
         {
             Debug.Log("No Entries Dictionary");
@@ -79,27 +78,19 @@ public class ObvobexConsoleRuntime : MonoBehaviour
 
         foreach (var e in Obvobex.Console.entries)
         {
-            var died = e.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now;
+            var timeLeft = e.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now;
             // The lerp factor is LifeTime / deathTime = 10 / (remaining ms × 0.01). With 5 s left
             // it is 0.2, and with 1 s left it is 1; Color.Lerp clamps anything above 1.
             // TimeSpan.Seconds is only the whole-seconds part, so under 1 s left the faded colour
             // is used directly.
-            var deathTime = died.TotalMilliseconds * (LifeTime / 1000f);
-            var deathFading = (e.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now);
-            GUI.color = deathFading.Seconds > 0 ? Color.Lerp(e.Value.color, e.Value.color.A(0.25f), (float)(LifeTime / deathTime)) : e.Value.color.A(0.25f);
+            var deathTime = timeLeft.TotalMilliseconds * (LifeTime / 1000f);
+            GUI.color = timeLeft.Seconds > 0 ? Color.Lerp(e.Value.color, e.Value.color.A(0.25f), (float)(LifeTime / deathTime)) : e.Value.color.A(0.25f);
             using (new Layout.Horizontal())
             {
                 // An entry whose owner is null is queued for removal unless noMonobeh is set.
-                switch (e.Value.owner != null)
+                if (e.Value.owner == null && !e.Value.noMonobeh)
                 {
-                    case false:
-                        if (!e.Value.noMonobeh)
-                        {
-                            notMonobehuralKeys.Add(e.Key);
-                        }
-                        break;
-                    case IS_MONOBEHURAL_OBJECT:
-                        break;
+                    keysToRemove.Add(e.Key);
                 }
 
                 e.Value.open = GUILayout.Toggle(e.Value.open, String.Format("{0}, ({1}) (Events : {2})", e.Key, e.Value.owner != null ? e.Value.owner.name : "non MonoBehaviour", e.Value.GetMessageHolder().Count));
@@ -107,11 +98,11 @@ public class ObvobexConsoleRuntime : MonoBehaviour
             // An entry with no messages is queued as well, so a key can be queued twice.
             if (e.Value.GetMessageHolder().Count == 0)
             {
-                notMonobehuralKeys.Add(e.Key);
+                keysToRemove.Add(e.Key);
             }
 
             // Pruning runs only in the Layout event, so the Layout and Repaint passes see the same
-            // controls, as GUILayout requires. Messages older than _dethTime (180 s) are dropped.
+            // controls, as GUILayout requires. Messages older than _autoClearAge (180 s) are dropped.
             if (_autoClear && Event.current.type == EventType.Layout)
             {
                 // The list is allocated only when something has expired, and removal waits until
@@ -120,7 +111,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
                 foreach (var val in e.Value.GetMessageHolder())
                 {
                     var t = (DateTime.Now - val.Value.lastTime).TotalSeconds;
-                    if (t > _dethTime)
+                    if (t > _autoClearAge)
                     {
                         (removeList ?? (removeList = new List<string>())).Add(val.Key);
                     }
@@ -129,7 +120,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
                 {
                     foreach (var key in removeList)
                     {
-                        e.Value.RemoveEntry(key);
+                        e.Value.RemoveMessage(key);
                     }
                 }
             }
@@ -154,9 +145,9 @@ public class ObvobexConsoleRuntime : MonoBehaviour
 
                     GUILayout.Label(lastTime, GUILayout.Width(90));
 
-                    died = item.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now;
-                    deathTime = died.TotalMilliseconds * (LifeTime / 1000f);
-                    GUI.color = (item.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now).Seconds > 0 ? Color.Lerp(item.Value.color, item.Value.color.A(0.25f), (float)(LifeTime / deathTime)) : item.Value.color.A(0.25f);
+                    timeLeft = item.Value.lastTime.AddSeconds(LifeTime) - DateTime.Now;
+                    deathTime = timeLeft.TotalMilliseconds * (LifeTime / 1000f);
+                    GUI.color = timeLeft.Seconds > 0 ? Color.Lerp(item.Value.color, item.Value.color.A(0.25f), (float)(LifeTime / deathTime)) : item.Value.color.A(0.25f);
                     GUILayout.Label(string.Format("{0}\n{1}", item.Key, item.Value.Value));
                     GUILayout.Space(-60);
                     GUI.color = Color.white;
@@ -200,9 +191,9 @@ public class ObvobexConsoleRuntime : MonoBehaviour
             GUI.color = Color.white;
         }
 
-        if (Event.current.type == EventType.Repaint && notMonobehuralKeys.Count > 0)
+        if (Event.current.type == EventType.Repaint && keysToRemove.Count > 0)
         {
-            foreach (var key in notMonobehuralKeys)
+            foreach (var key in keysToRemove)
             {
                 // The guard covers keys that were queued twice.
                 if (Obvobex.Console.entries.ContainsKey(key))
@@ -211,7 +202,7 @@ public class ObvobexConsoleRuntime : MonoBehaviour
                 }
             }
 
-            notMonobehuralKeys.Clear();
+            keysToRemove.Clear();
         }
 
         // This pairs with BeginScrollView. The early return above happens before Begin, so no call

@@ -48,7 +48,7 @@ namespace Obvobex
             return _messages;
         }
 
-        public void RemoveEntry(string text)
+        public void RemoveMessage(string text)
         {
             _messages.Remove(text);
         }
