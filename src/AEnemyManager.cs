@@ -54,12 +54,12 @@ public abstract class AEnemyManager : MonoBehaviour {
         killedEnemies.Add(deadEnemy);
         killedEnemiesInCurrentIteration.Add(deadEnemy);
         StartCoroutine(deadEnemy.Kill(0f, rotation));
-        int killsInCurrentInteration = 1;
+        int killsInCurrentIteration = 1;
         int totalKills = 1;
         int iteration = 1;
-        while (killsInCurrentInteration > 0) {
+        while (killsInCurrentIteration > 0) {
             killedEnemiesInCurrentIteration.Clear();
-            killsInCurrentInteration = 0;
+            killsInCurrentIteration = 0;
             // We loop the list of enemies in the reverse order to avoid errors with the removing
             for (int i=enemies.Count-1; i>=0; i--) {
                 CEnemy enemy = enemies[i];
@@ -77,13 +77,13 @@ public abstract class AEnemyManager : MonoBehaviour {
             }
             // Smooth kill
             foreach (CEnemy enemy in killedEnemiesInCurrentIteration) {
-                killsInCurrentInteration++;
+                killsInCurrentIteration++;
                 enemy.transform.rotation = deadEnemy.transform.rotation; // Alignement of UFOs
                 // Each wave is delayed by iteration × 0.05 s, so wave 2 dies 0.1 s after the first
                 // hit.
                 StartCoroutine(enemy.Kill(iteration * 0.05f, rotation)); // each UFO will be killed with a different time lag
             }
-            totalKills += killsInCurrentInteration;
+            totalKills += killsInCurrentIteration;
             iteration++;
         }
         if (totalKills > 0) {

@@ -112,7 +112,7 @@ public class AudioManager : MonoBehaviour {
 			// Kept across scene loads so menu sounds keep playing through the scene change.
 			DontDestroyOnLoad(go);
 			
-			source = go.AddComponent<AudioSource>() as AudioSource;
+			source = go.AddComponent<AudioSource>();
 			source.clip = clip;
 			source.volume = volume;
 			source.pitch = pitch;

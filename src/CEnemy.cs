@@ -191,11 +191,11 @@ public class CEnemy : MonoBehaviour
 		Vector3 pathDirection = this.targetPosition - this.pathPosition;
 		if(pathDirection != Vector3.zero)
 		{
-			Quaternion tmpRotation = Quaternion.LookRotation(pathDirection);
-			this.pathRotation = Quaternion.Slerp(this.pathRotation, tmpRotation, this.rotationDamping * Time.deltaTime);
+			Quaternion targetRotation = Quaternion.LookRotation(pathDirection);
+			this.pathRotation = Quaternion.Slerp(this.pathRotation, targetRotation, this.rotationDamping * Time.deltaTime);
 			// Moves at constant speed toward the target point; only the stored rotation is
 			// smoothed by rotationDamping.
-			this.pathPosition += tmpRotation * Vector3.forward * this.speed * Time.deltaTime;
+			this.pathPosition += targetRotation * Vector3.forward * this.speed * Time.deltaTime;
 		}
 	}
 	

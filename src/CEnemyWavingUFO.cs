@@ -17,9 +17,9 @@ public class CEnemyWavingUFO : CEnemyNormalUFO
 	{
 		// The sine phase is the fraction of the current period. The 1 + offset keeps the saucer
 		// bobbing around one unit above the path.
-		float partIndexAux = this.totalDistance / this.wavePeriod;
-		int partIndex = Mathf.FloorToInt(partIndexAux);
-		float x = partIndexAux - partIndex;
+		float periodsTravelled = this.totalDistance / this.wavePeriod;
+		int partIndex = Mathf.FloorToInt(periodsTravelled);
+		float x = periodsTravelled - partIndex;
 		float height = 1 + this.waveAmplitude * Mathf.Sin(2 * Mathf.PI * x);
 
 		return height;

@@ -170,12 +170,12 @@ public class CGameManager : MonoBehaviour {
 		// Blocks pausing until the fade finishes and the scene has loaded.
 		changingLevel = true;
 
-		Hashtable argsFadeT = new Hashtable();
-		argsFadeT["amount"] = 1.0f;
-		argsFadeT["time"] = 0.5f;
-		argsFadeT["oncomplete"] = "OnLoadScene";
-		argsFadeT["oncompletetarget"] = this.gameObject;
-		argsFadeT["oncompleteparams"] = levelName;
+		Hashtable argsFadeCamera = new Hashtable();
+		argsFadeCamera["amount"] = 1.0f;
+		argsFadeCamera["time"] = 0.5f;
+		argsFadeCamera["oncomplete"] = "OnLoadScene";
+		argsFadeCamera["oncompletetarget"] = this.gameObject;
+		argsFadeCamera["oncompleteparams"] = levelName;
 
 		Hashtable argsFadingGUI = new Hashtable();
 		argsFadingGUI["from"] = 1f;
@@ -185,7 +185,7 @@ public class CGameManager : MonoBehaviour {
 
 		// The scene is loaded only when the 0.5 s camera fade reaches full black, while the GUI
 		// fades out in 0.25 s.
-		iTween.CameraFadeTo(argsFadeT);
+		iTween.CameraFadeTo(argsFadeCamera);
 		iTween.ValueTo(this.gameObject, argsFadingGUI);
 	}
 

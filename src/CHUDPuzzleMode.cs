@@ -21,22 +21,22 @@ public class CHUDPuzzleMode : MonoBehaviour
 	{
 		Vector3 pastPosition = this.sprites[0].transform.position;
 		Destroy(this.sprites[0].gameObject);
-		GameObject tmpSprite;
+		GameObject bulletSprite;
 		for(int i=0; i<this.sprites.Length-1; i++)
 		{
-			tmpSprite = this.sprites[i+1];
-			iTween.MoveTo(tmpSprite, pastPosition, 0.25f);
+			bulletSprite = this.sprites[i+1];
+			iTween.MoveTo(bulletSprite, pastPosition, 0.25f);
 			// Reads the position before the tween moves it, so the next bullet goes to this
 			// bullet's old spot.
-			pastPosition = tmpSprite.transform.position;
-			this.sprites[i] = tmpSprite;
+			pastPosition = bulletSprite.transform.position;
+			this.sprites[i] = bulletSprite;
 		}
-		tmpSprite = this.GenerateBulletSprite(color);
-		tmpSprite.transform.parent = this.transform;
-		tmpSprite.transform.rotation = this.transform.rotation;
-		tmpSprite.transform.position = this.transform.position + this.transform.rotation * (this.basePosition + new Vector3(this.deltaX, this.deltaY * (this.sprites.Length-1), 0));
-		this.sprites[this.sprites.Length-1] = tmpSprite;
-		iTween.MoveTo(tmpSprite, pastPosition, 0.25f);
+		bulletSprite = this.GenerateBulletSprite(color);
+		bulletSprite.transform.parent = this.transform;
+		bulletSprite.transform.rotation = this.transform.rotation;
+		bulletSprite.transform.position = this.transform.position + this.transform.rotation * (this.basePosition + new Vector3(this.deltaX, this.deltaY * (this.sprites.Length-1), 0));
+		this.sprites[this.sprites.Length-1] = bulletSprite;
+		iTween.MoveTo(bulletSprite, pastPosition, 0.25f);
 	}
 
 	public void GenerateBulletArray(EColor[] colors)
@@ -44,15 +44,15 @@ public class CHUDPuzzleMode : MonoBehaviour
 		this.sprites = new GameObject[colors.Length];
 		for(int i = 0; i < this.sprites.Length; i++)
 		{
-			GameObject tmpSprite = this.GenerateBulletSprite(colors[i]);
-			Debug.Log(tmpSprite);
+			GameObject bulletSprite = this.GenerateBulletSprite(colors[i]);
+			Debug.Log(bulletSprite);
 			// An unlisted colour leaves a null slot, which NextBullet would later fail on.
-			if(tmpSprite != null)
+			if(bulletSprite != null)
 			{
-				tmpSprite.transform.parent = this.transform;
-				tmpSprite.transform.rotation = this.transform.rotation;
-				tmpSprite.transform.position = this.transform.position + this.transform.rotation * (this.basePosition + new Vector3(0f, this.deltaY * i, 0f));
-				this.sprites[i] = tmpSprite;
+				bulletSprite.transform.parent = this.transform;
+				bulletSprite.transform.rotation = this.transform.rotation;
+				bulletSprite.transform.position = this.transform.position + this.transform.rotation * (this.basePosition + new Vector3(0f, this.deltaY * i, 0f));
+				this.sprites[i] = bulletSprite;
 			}
 		}
 	}
