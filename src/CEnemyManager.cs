@@ -45,7 +45,7 @@ public class CEnemyManager : AEnemyManager
 		yield return new WaitForSeconds(totalAttackTime + this.waitBeforeAttack);
 		this.attackFinished = true;
 		yield return new WaitForSeconds(2);
-		// A win is declared only if no saucer is left 2 s after the last spawn; otherwise the
+		// A win is declared only if no saucer is left 2 s after the attack ends; otherwise the
 		// outcome is decided elsewhere.
 		if(GameObject.FindObjectOfType(typeof(CEnemy)) == null)
 		{
